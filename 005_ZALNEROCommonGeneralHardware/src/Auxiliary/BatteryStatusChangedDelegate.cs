@@ -1,0 +1,4 @@
+namespace ZALNERO.Common.GeneralHardware.Auxiliary
+{
+    public delegate void BatteryStatusChangedDelegate(BatteryStatus batteryStatus);
+}

@@ -1,0 +1,7 @@
+namespace ZALNERO.Common.GeneralHardware.Auxiliary
+{
+    /// <summary>
+    /// Receives the key that changed.
+    /// </summary>
+    public delegate void KeyChangeEvent(Key key);
+}

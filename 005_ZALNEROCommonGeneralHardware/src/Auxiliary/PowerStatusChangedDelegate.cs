@@ -1,0 +1,7 @@
+namespace ZALNERO.Common.GeneralHardware.Auxiliary
+{
+    /// <summary>
+    /// Raised with the new power source.
+    /// </summary>
+    public delegate void PowerStatusChangedDelegate(PowerStatus powerStatus);
+}

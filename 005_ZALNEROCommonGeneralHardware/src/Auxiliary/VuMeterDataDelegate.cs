@@ -1,0 +1,7 @@
+namespace ZALNERO.Common.GeneralHardware.Auxiliary
+{
+    /// <summary>
+    /// Raised with one VU meter reading.
+    /// </summary>
+    public delegate void VuMeterDataDelegate(double data);
+}
