@@ -1,0 +1,6 @@
+namespace ZALNERO.Common.GeneralHardware.HitRem
+{
+    public class Battery { }
+
+    public class CorrectionCurve { }
+}

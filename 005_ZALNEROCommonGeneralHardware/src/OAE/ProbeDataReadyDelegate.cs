@@ -1,0 +1,4 @@
+namespace ZALNERO.Common.GeneralHardware.OAE
+{
+    public delegate void ProbeDataReadyDelegate();
+}

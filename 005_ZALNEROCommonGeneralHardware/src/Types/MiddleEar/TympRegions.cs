@@ -1,0 +1,4 @@
+namespace ZALNERO.Common.GeneralHardware.Types.MiddleEar
+{
+    public enum TympRegions { }
+}
