@@ -563,7 +563,7 @@ namespace ZALNERO.Common.InterfaceRemoteControl
             {
                 var parameters = new Parameters();
                 var outputStream = new MemoryStream();
-                remoteControl.Communication.SendCommand((ushort)Command.GetDataCall, ref parameters, outputStream);
+                remoteControl.Communication.SendCommand((ushort)Command.GetExceptionParameters, ref parameters, outputStream);
                 bulkcount++;
                 outputStream.Position = 0;
 

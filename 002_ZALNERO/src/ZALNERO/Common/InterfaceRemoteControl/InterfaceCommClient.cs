@@ -47,8 +47,8 @@ namespace ZALNERO.Common.InterfaceRemoteControl {
 			ReadDefinitions();
 
 			comm = remoteControl.Communication;
-			comm.SetEventReceiver((UInt16)Command.SmallDelegateCallback, ReciveSmallDelegate);
-			comm.SetEventReceiver((UInt16)Command.LargeDelegateCallback, ReciveLargeDelegate);
+			comm.SetEventReceiver((UInt16)Command.SmallDelegate, ReciveSmallDelegate);
+			comm.SetEventReceiver((UInt16)Command.LargeDelegate, ReciveLargeDelegate);
 			// Commands other than the two callback ones go to a handler that returns false for all
 			// of them.
 			comm.UnknownEvent = UnkownEvnetHandler;

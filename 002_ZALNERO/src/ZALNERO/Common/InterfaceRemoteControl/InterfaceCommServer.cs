@@ -494,6 +494,7 @@ namespace ZALNERO.Common.InterfaceRemoteControl
         {
           WriteValue(usedTypes[delegateParameterTypes[delegateIndex][i++]], value, writer);
         }
+        stream.Position = 0;
         comm.SendCommand((ushort) Command.LargeDelegate, ref p, stream, (int) stream.Length);
       }
     }
@@ -585,7 +586,7 @@ namespace ZALNERO.Common.InterfaceRemoteControl
         var method = methodDictionary[d.medthodId];
         var para = GetParameterTypes(method);
         var paraObjs = d.delegateObject;
-        var paraArray = new Type[para.Count];
+        var paraArray = new Type[para.Length];
         para.CopyTo(paraArray, 0);
 
         var remMethod = FindMethod(obj, method.Name, paraArray);

@@ -17,7 +17,7 @@ namespace ZALNERO.Common.InterfaceRemoteControl
 
     public void SetStructure(byte[] structure)
     {
-      commClient.CallMethod(id, 1, structure);
+      commClient.CallMethod(id, 1, new object[] {structure});
     }
 
     public IMasterInterface GetRootObject()
