@@ -60,7 +60,7 @@ namespace ZALNERO.Tests
         public string Echo(string text) { return text + "!"; }
         public void Increment(ref int value) { value++; }
         public void Fill(Stream stream) { stream.Write(new byte[] {1, 2, 3}, 0, 3); }
-        public int[] Reverse(int[] values) { return values.Reverse().ToArray(); }
+        public int[] Reverse(int[] values) { return Enumerable.Reverse(values).ToArray(); }
         public string Join(string[] parts) { return string.Join("+", parts); }
         public PcControlMode Next(PcControlMode mode) { return mode + 1; }
         public Point Swap(Point point) { return new Point {X = point.Y, Y = point.X}; }
