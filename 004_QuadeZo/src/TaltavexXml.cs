@@ -578,7 +578,7 @@ namespace QuadeZo
                 DeviceData data = ParseXml(file);  // parse the xml data
 
                 // convert it to the type used by the pipe server for storage and transmission
-                AudioPipeData convertedData = AudioPipeData.DeviceDataToAudioData(data);
+                AudioPipeData convertedData = data == null ? null : data.DeviceDataToAudioData();
 
                 //
                 // Lock the pipe.
