@@ -23,8 +23,8 @@ namespace QuadeZo
         public const int MaxDb = 120;
         public static readonly int[] Frequencies = {125, 250, 500, 750, 1000, 1500, 2000, 3000, 4000, 6000, 8000};
         public static readonly int[] SisiFrequencies = {500, 1000, 2000, 4000};
-        public const int ToneLength = 1 + 2 * 11;
-        public const int SisiLength = 2 * 4;
+        public static readonly int ToneLength = 1 + 2 * Frequencies.Length;
+        public static readonly int SisiLength = 2 * SisiFrequencies.Length;
 
         public Int16[] shLeftAir = NewTone();
         public Int16[] shRightAir = NewTone();
