@@ -198,14 +198,25 @@ namespace FEyeVideo
                     // next pass.
                     watcher = RefreshWatcher(watcher);
                     // The 5 s timeout is a periodic rescan that also catches files whose change
-                    // events were missed.
+                    // events were missed. A rescan that fails, e.g. while the watch folder is
+                    // away, is retried on the next pass.
                     eventWakeUp.WaitOne(5000);
                     if (_shouldStop)
                         break;
-                    Synchronize();
+                    try
+                    {
+                        Synchronize();
+                    }
+                    catch (Exception e)
+                    {
+                        Console.WriteLine(e.Message);
+                    }
                 }
                 if (watcher != null)
+                {
                     watcher.EnableRaisingEvents = false;
+                    watcher.Dispose();
+                }
             }
             catch (Exception e)
             {
@@ -231,8 +242,10 @@ namespace FEyeVideo
             {
                 try
                 {
-                    // If re-enabling fails, a fresh watcher is built. If that also fails, null is
-                    // returned and the next pass tries again.
+                    // If re-enabling fails, the old watcher is released and a fresh one is built.
+                    // If that also fails, null is returned and the next pass tries again.
+                    if (watcher != null)
+                        watcher.Dispose();
                     watcher = CreateWatch();
                 }
                 catch (Exception)
@@ -379,8 +392,8 @@ namespace FEyeVideo
             // placed at a time against a single set of folders.
             lock (this)
             {
-                // Signals the start with the source path. On success the end is signalled with "".
-                // After an exception neither the end nor NewFile is raised.
+                // Signals the start with the source path. The end is signalled with "", also after
+                // an exception; NewFile is raised only on success.
                 if (ProcFile != null)
                     ProcFile(this, new CopyFileEventArgs(file));
                 string newFile = "";
@@ -466,6 +479,8 @@ namespace FEyeVideo
                 }
                 catch (Exception)
                 {
+                    if (ProcFile != null)
+                        ProcFile(this, new CopyFileEventArgs(""));
                     return;
                 }
                 if (ProcFile != null)

@@ -59,7 +59,7 @@ namespace FEyeVideo
         {
             // Keys sit at odd indices with their value right after them; args[0] is the program.
             // With 5 args (program and two pairs) max is 5, so i takes 1 and 3. A repeated key
-            // keeps its first value.
+            // keeps its first value; a last key with no value after it, such as a lone -e, gets "".
             int i,max = ((arg.Length) / 2)*2;
             max++;
 
@@ -67,7 +67,7 @@ namespace FEyeVideo
             {
                 if (runArs.ContainsKey(arg[i]) == false)
                 {
-                    runArs.Add(arg[i], arg[i + 1]);
+                    runArs.Add(arg[i], i + 1 < arg.Length ? arg[i + 1] : "");
                 }
             }
         }
@@ -227,8 +227,9 @@ namespace FEyeVideo
                 }
             }
             // Every folder already under the session folder is offered as an exam type. A type
-            // removed from the list comes back on the next start while its folder exists.
-            String[] dirs = Directory.GetDirectories(_outputBasePath);
+            // removed from the list comes back on the next start while its folder exists. Without
+            // -m the folder may be missing, or the path empty, and then there is none.
+            String[] dirs = Directory.Exists(_outputBasePath) ? Directory.GetDirectories(_outputBasePath) : new String[0];
             int bpl = _outputBasePath.Length;
             String _curName;
             int i2;
@@ -261,7 +262,7 @@ namespace FEyeVideo
                 }
                 if (cbIndex >= 0)
                 {
-                    _currentExamType = Settings.Default.LastExam ;
+                    _currentExamType = (String)cbType.Items[cbIndex];
                     cbType.SelectedIndex = cbIndex;
                 }
                 else if (cbType.Items.Count > 0)
@@ -806,10 +807,13 @@ namespace FEyeVideo
                     {
                         Directory.CreateDirectory(sPath);
                     }
-                    // StreamWriter(path) writes UTF-8 and replaces any existing file.
-                    TextWriter tw = new StreamWriter(copyWatcher.NoteFile);
-                    tw.Write(data);
-                    tw.Close();
+                    // StreamWriter(path) writes UTF-8 and replaces any existing file. It is closed
+                    // even when the write fails, so a retry can open the file again.
+                    using (TextWriter tw = new StreamWriter(copyWatcher.NoteFile))
+                    {
+                        tw.Write(data);
+                        tw.Close();
+                    }
                 }
                 catch (Exception exx)
                 {

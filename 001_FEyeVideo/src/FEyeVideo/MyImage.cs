@@ -153,9 +153,11 @@ namespace FEyeVideo
                 pr.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
                 if (pr.Start())
                 {
-                    // WaitForExit only waits up to the timeout; the process is not killed, and the
-                    // file check below decides success.
-                    pr.WaitForExit(wait);
+                    // WaitForExit only waits up to the timeout; a process still running then is
+                    // killed so it does not hold the TEMP file, and the file check below decides
+                    // success.
+                    if (!pr.WaitForExit(wait))
+                        pr.Kill();
                     if (File.Exists(scrPath))
                         Filename = scrPath;
                 }
@@ -176,7 +178,8 @@ namespace FEyeVideo
                         pr.StartInfo.Arguments = arg;
                         if (pr.Start())
                         {
-                            pr.WaitForExit(wait);
+                            if (!pr.WaitForExit(wait))
+                                pr.Kill();
                             if (File.Exists(scrPath))
                                 Filename = scrPath;
                         }
@@ -198,16 +201,15 @@ namespace FEyeVideo
             BitmapImage bi = new BitmapImage();
             string scrFile = GetVideoThumbneil(fileName, new TimeSpan(0, 0, 0, 3), "png",  5000);
             bi.BeginInit();
-            // AddWaterMark returns null on any failure; the stream is handed to the BitmapImage as
-            // is.
-            bi.StreamSource = AddWaterMark(scrFile, System.Drawing.Imaging.ImageFormat.Png);
+            // AddWaterMark returns null on any failure; the built-in default picture is used then.
+            bi.StreamSource = AddWaterMark(scrFile, System.Drawing.Imaging.ImageFormat.Png) ?? AddWaterMark("", System.Drawing.Imaging.ImageFormat.Png);
             bi.EndInit();
             return (bi);
         }
         
         /// <summary>
         /// Draws the play sign at 45% opacity centred on the picture and returns the result as a
-        /// stream in iFormat, positioned at its end. An empty path means the built-in default
+        /// stream in iFormat, positioned at its start. An empty path means the built-in default
         /// picture is used. Any error gives null.
         /// </summary>
         public static Stream AddWaterMark(string mainImage, System.Drawing.Imaging.ImageFormat iFormat)
@@ -222,11 +224,9 @@ namespace FEyeVideo
                 }
                 else
                 {
-                    FileStream fs_image = new FileStream(mainImage, FileMode.Open, FileAccess.Read);
-                    source = System.Drawing.Image.FromStream(fs_image);
-                    // The file is read and closed here so the fixed TEMP frame is not held open
-                    // and can be deleted by the next grab.
-                    fs_image.Close();
+                    // The file is read into memory, which the image keeps for its whole life, so
+                    // the fixed TEMP frame is not held open and can be deleted by the next grab.
+                    source = System.Drawing.Image.FromStream(new MemoryStream(File.ReadAllBytes(mainImage)));
                 }
 
                 using (System.Drawing.Image logo = System.Drawing.Image.FromStream(Application.GetResourceStream(new Uri("/FEyeVideo;component/Images/play.png", UriKind.RelativeOrAbsolute)).Stream))
@@ -243,11 +243,16 @@ namespace FEyeVideo
                     g.DrawImage(logo, new System.Drawing.Rectangle(0, 0,
                     bitmap.Width, bitmap.Height), 0, 0, bitmap.Width, bitmap.Height, System.Drawing.GraphicsUnit.Pixel, img_attribs);
                     g.Dispose();
+                    img_attribs.Dispose();
 
                     // Centred: for a 640x480 frame and a 64x64 sign, top-left is (288, 208).
                     gr.DrawImage(bitmap, source.Width / 2 - logo.Width / 2, source.Height / 2 - logo.Height / 2);
+                    gr.Dispose();
+                    bitmap.Dispose();
                     MemoryStream ms = new MemoryStream();
                     source.Save(ms, iFormat);
+                    source.Dispose();
+                    ms.Position = 0;
                     return (ms);
                 }
             }
