@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Runtime.Remoting;
 using System.Xml;
@@ -46,6 +47,8 @@ namespace ZALNERO.Tests
 
             Assert.Equal(42, value);
             Assert.Equal(new byte[] {1, 2, 3}, stream.ToArray());
+            // A stream the device leaves untouched sends nothing back, and the result after it is read intact.
+            Assert.Equal(5, device.Size(new MemoryStream(new byte[] {1, 2, 3, 4, 5})));
         }
 
         [Fact]
@@ -58,10 +61,13 @@ namespace ZALNERO.Tests
 
             Assert.Equal(new[] {3, 2, 1}, device.Reverse(new[] {1, 2, 3}));
             Assert.Equal("x+y", device.Join(new[] {"x", "y"}));
+            Assert.Equal("x++y", device.Join(new[] {"x", null, "y"}));
+            Assert.Equal(new[] {true, false, true}, device.IsUpper("AbC".ToCharArray()));
             Assert.Equal(PcControlMode.MonitorMode, device.Next(PcControlMode.CompleteControl));
             var swapped = device.Swap(new Point {X = 1, Y = 2});
             Assert.Equal(2, swapped.X);
             Assert.Equal(1, swapped.Y);
+            Assert.Equal(4, device.IdOf(new Named {Name = "n", Id = 4}));
             Assert.Equal(guid, device.EchoGuid(guid));
             Assert.Equal(new Version(1, 2, 3), device.EchoVersion(new Version(1, 2, 3)));
             Assert.Equal(document.OuterXml, device.EchoDocument(document).OuterXml);
@@ -87,13 +93,16 @@ namespace ZALNERO.Tests
             var device = session.GetDevice();
             int? value = null;
             string text = null;
+            IList<int> list = null;
             ValueChangedDelegate valueHandler = v => value = v;
             device.ValueChanged += valueHandler;
             device.TextChanged += t => text = t;
+            device.ListChanged += l => list = l;
 
             session.Root.Device.Raise(7, "large payload");
             Assert.Equal(7, value);
             Assert.Equal("large payload", text);
+            Assert.Equal(new[] {7, 8}, list);
 
             device.ValueChanged -= valueHandler;
             value = null;

@@ -17,11 +17,18 @@ namespace ZALNERO.Tests
 {
     public delegate void ValueChangedDelegate(int value);
     public delegate void TextChangedDelegate(string text);
+    public delegate void ListChangedDelegate(IList<int> values);
 
     public struct Point
     {
         public int X;
         public int Y;
+    }
+
+    public struct Named
+    {
+        public string Name;
+        public int Id;
     }
 
     public interface ITestDevice
@@ -32,10 +39,13 @@ namespace ZALNERO.Tests
         string Echo(string text);
         void Increment(ref int value);
         void Fill(Stream stream);
+        int Size(Stream stream);
+        bool[] IsUpper(char[] letters);
         int[] Reverse(int[] values);
         string Join(string[] parts);
         PcControlMode Next(PcControlMode mode);
         Point Swap(Point point);
+        int IdOf(Named named);
         Guid EchoGuid(Guid value);
         Version EchoVersion(Version value);
         XmlDocument EchoDocument(XmlDocument value);
@@ -44,6 +54,7 @@ namespace ZALNERO.Tests
         void Wait(string reason);
         event ValueChangedDelegate ValueChanged;
         event TextChangedDelegate TextChanged;
+        event ListChangedDelegate ListChanged;
     }
 
     public interface IOldDevice
@@ -60,10 +71,13 @@ namespace ZALNERO.Tests
         public string Echo(string text) { return text + "!"; }
         public void Increment(ref int value) { value++; }
         public void Fill(Stream stream) { stream.Write(new byte[] {1, 2, 3}, 0, 3); }
+        public int Size(Stream stream) { return (int) stream.Length; }
+        public bool[] IsUpper(char[] letters) { return letters.Select(char.IsUpper).ToArray(); }
         public int[] Reverse(int[] values) { return Enumerable.Reverse(values).ToArray(); }
         public string Join(string[] parts) { return string.Join("+", parts); }
         public PcControlMode Next(PcControlMode mode) { return mode + 1; }
         public Point Swap(Point point) { return new Point {X = point.Y, Y = point.X}; }
+        public int IdOf(Named named) { return named.Id; }
         public Guid EchoGuid(Guid value) { return value; }
         public Version EchoVersion(Version value) { return value; }
         public XmlDocument EchoDocument(XmlDocument value) { return value; }
@@ -72,7 +86,8 @@ namespace ZALNERO.Tests
         public void Wait(string reason) { throw new TimeoutException(reason); }
         public event ValueChangedDelegate ValueChanged;
         public event TextChangedDelegate TextChanged;
-        public void Raise(int value, string text) { ValueChanged?.Invoke(value); TextChanged?.Invoke(text); }
+        public event ListChangedDelegate ListChanged;
+        public void Raise(int value, string text) { ValueChanged?.Invoke(value); TextChanged?.Invoke(text); ListChanged?.Invoke(new[] {value, value + 1}); }
         public bool HasHandlers { get { return ValueChanged != null || TextChanged != null; } }
         public void Dispose() { Disposed = true; }
     }

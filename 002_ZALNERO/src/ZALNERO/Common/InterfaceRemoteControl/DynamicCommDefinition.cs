@@ -375,7 +375,11 @@ namespace ZALNERO.Common.InterfaceRemoteControl
 
             if (value == null)
             {
-                WriteObject(null, null, writer);
+                // A null string goes as an empty one, as the reader expects a length-prefixed string.
+                if (Type.GetTypeCode(type) == TypeCode.String)
+                    writer.Write("");
+                else
+                    WriteObject(null, null, writer);
                 return;
             }
 
@@ -753,7 +757,7 @@ namespace ZALNERO.Common.InterfaceRemoteControl
                 IntPtr arrayStart = GetPointer(array, elementType);
                 var stream = reader.BaseStream as MemoryStream;
 
-                int atomLength = length * Marshal.SizeOf(elementType);
+                int atomLength = length * GetTypeSize(elementType);
                 Marshal.Copy(stream.GetBuffer(), (int)stream.Position, arrayStart, atomLength);
                 stream.Position += atomLength;
                 return;
@@ -783,7 +787,7 @@ namespace ZALNERO.Common.InterfaceRemoteControl
             if (IsAtomType(elementType))
             {
                 IntPtr arrayStart = GetPointer(collection, elementType);
-                int atomLength = length * Marshal.SizeOf(elementType);
+                int atomLength = length * GetTypeSize(elementType);
                 var bytes = new byte[atomLength];
                 Marshal.Copy(arrayStart, bytes, 0, atomLength);
                 writer.Write(bytes);
@@ -921,7 +925,7 @@ namespace ZALNERO.Common.InterfaceRemoteControl
             int length = typeSizes[name];
             var bytes = new byte[length];
             IntPtr ptr = Marshal.AllocHGlobal(length);
-            Marshal.StructureToPtr(value, ptr, true);
+            Marshal.StructureToPtr(value, ptr, false);
             Marshal.Copy(ptr, bytes, 0, length);
             Marshal.FreeHGlobal(ptr);
             writer.Write(bytes);
@@ -1023,8 +1027,8 @@ namespace ZALNERO.Common.InterfaceRemoteControl
                     foreach (Type parameter in GetParameterTypes(info))
                     {
                         ReadTypeDefinition(parameter);
-                        size += typeSizes[parameter.FullName];
-                        parameters.Add(typeIds[parameter.FullName]);
+                        size += typeSizes[GetName(parameter)];
+                        parameters.Add(typeIds[GetName(parameter)]);
                     }
                     
                     delegateParameterSize[delegateId] = size;
@@ -1306,7 +1310,6 @@ namespace ZALNERO.Common.InterfaceRemoteControl
             foreach (Type paramType in parameterTypes)
             {
                 string paramName = GetName(paramType);
-                parametersSize += typeSizes[paramName];
                 originalTypes[kvi++] = typeIds[paramName];
 
                 if (paramType == typeof(Stream) || paramType.IsByRef)

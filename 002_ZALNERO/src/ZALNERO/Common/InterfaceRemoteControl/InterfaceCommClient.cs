@@ -218,9 +218,11 @@ namespace ZALNERO.Common.InterfaceRemoteControl {
 		/// first lookup.
 		/// </summary>
 		public void RemoveDelegate(int id) {
-			var del = delegateLookup[id];
-			delegateCheck.Remove(del);
-			delegateLookup.Remove(id);
+			lock (this) {
+				var del = delegateLookup[id];
+				delegateCheck.Remove(del);
+				delegateLookup.Remove(id);
+			}
 			Parameters p = new Parameters();
 			p.Write(id);
 			comm.SendCommand((ushort)Command.RemoveDelegate, ref p);
@@ -272,8 +274,9 @@ namespace ZALNERO.Common.InterfaceRemoteControl {
 		public void CleanUp() {
 			// Handlers run while the lookups are still filled; the lookups are cleared only
 			// afterwards.
-			if (objectsInvalid != null)
-				objectsInvalid();
+			var handler = objectsInvalid;
+			if (handler != null)
+				handler();
 			objectIds.Clear();
 			objectLookup.Clear();
 			internalControl.CleanUp();

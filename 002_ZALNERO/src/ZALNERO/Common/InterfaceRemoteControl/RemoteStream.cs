@@ -71,7 +71,7 @@ namespace ZALNERO.Common.InterfaceRemoteControl {
 			} else {
 				writer.Write(writtenBytes);
 				masterStream.Position = 0;
-				IoTools.StreamTools.Copy(masterStream, writer.BaseStream);
+				IoTools.StreamTools.Copy(masterStream, writer.BaseStream, writtenBytes);
 			}
 		}
 
