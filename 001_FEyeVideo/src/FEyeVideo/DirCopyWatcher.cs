@@ -62,7 +62,7 @@ namespace FEyeVideo
             }
         };
         /// <summary>
-        /// Delegat for new file event
+        /// Delegat for file processing event
         /// </summary>
         private event EventHandler ProcFile;
 
@@ -179,7 +179,7 @@ namespace FEyeVideo
                 _shouldStop = true;
                 eventWakeUp.Set();
                 //wait till thread really ending
-                bool bIsRunning = oThread.Join(10000);
+                oThread.Join(10000);
             }
         }
 

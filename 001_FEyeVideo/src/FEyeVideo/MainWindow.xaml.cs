@@ -37,7 +37,7 @@ namespace FEyeVideo
         private String _monitorPath= "";
         private String _currentExamType = "";
         private EventWaitHandle ewh = null;
-        private Dictionary<String, String> runArs = new Dictionary<string, string>();
+        private Dictionary<String, String> runArgs = new Dictionary<string, string>();
         private bool _positionSet = false;
         private string SubjectId = "Doe";
         public static string[] GetCommandLineArgs()
@@ -65,9 +65,9 @@ namespace FEyeVideo
 
             for (i=1;i<max;i+=2)
             {
-                if (runArs.ContainsKey(arg[i]) == false)
+                if (runArgs.ContainsKey(arg[i]) == false)
                 {
-                    runArs.Add(arg[i], i + 1 < arg.Length ? arg[i + 1] : "");
+                    runArgs.Add(arg[i], i + 1 < arg.Length ? arg[i + 1] : "");
                 }
             }
         }
@@ -79,45 +79,45 @@ namespace FEyeVideo
             {
                 String[] args = GetCommandLineArgs();
                 ParseRunArgs(args);
-                if (runArs.Count == 0)
+                if (runArgs.Count == 0)
                 {
                     MessageBox.Show("Programu nebyl předán dostatek informací pro jeho spuštění", "Chyba v FEyeVideo", MessageBoxButton.OK, MessageBoxImage.Error);
                     Application.Current.Shutdown();
                 }
                 // StopIfExists has already signalled any running instance, so a start with -e only
                 // closes that instance and exits.
-                if (runArs.ContainsKey("-e"))
+                if (runArgs.ContainsKey("-e"))
                 {
                     Application.Current.Shutdown();
                 }
-                if (runArs.ContainsKey("-p"))
+                if (runArgs.ContainsKey("-p"))
                 {
-                    Title = runArs["-p"];
-                    SubjectId = runArs["-p"];
+                    Title = runArgs["-p"];
+                    SubjectId = runArgs["-p"];
                 }
-                if (runArs.ContainsKey("-f"))
+                if (runArgs.ContainsKey("-f"))
                 {
-                    _outputBasePath = runArs["-f"];
+                    _outputBasePath = runArgs["-f"];
                     // A trailing backslash lets folder names be appended directly.
                     if (_outputBasePath.Length > 0 && _outputBasePath[_outputBasePath.Length - 1] != '\\')
                     {
                         _outputBasePath += '\\';
                     }
                 }
-                if (runArs.ContainsKey("-m"))
+                if (runArgs.ContainsKey("-m"))
                 {
-                    if (Directory.Exists(runArs["-m"]))
+                    if (Directory.Exists(runArgs["-m"]))
                     {
-                        _monitorPath = runArs["-m"];
+                        _monitorPath = runArgs["-m"];
                         if (_monitorPath.Length > 0 && _monitorPath[_monitorPath.Length - 1] != '\\')
                         {
                             _monitorPath += '\\';
                         }
                         // The session folder is the -i value when given, else the start time as
                         // yyyyMMdd-HHmmss. It is added only when -m names an existing folder.
-                        if (runArs.ContainsKey("-i"))
+                        if (runArgs.ContainsKey("-i"))
                         {
-                            _outputBasePath += runArs["-i"];
+                            _outputBasePath += runArgs["-i"];
                         }
                         else
                         {
@@ -132,7 +132,7 @@ namespace FEyeVideo
                     }
                     else
                     {
-                        MessageBox.Show("Monitorovaný adresář neexistuje\n" + runArs["-m"], "Chyba v FEyeVideo", MessageBoxButton.OK, MessageBoxImage.Error);
+                        MessageBox.Show("Monitorovaný adresář neexistuje\n" + runArgs["-m"], "Chyba v FEyeVideo", MessageBoxButton.OK, MessageBoxImage.Error);
                         Application.Current.Shutdown();
                     }
                 }
@@ -216,8 +216,6 @@ namespace FEyeVideo
             VideoControl.Volume = 1;
             if (Settings.Default.ExamTypes != null)
             {
-                int i, max = Settings.Default.ExamTypes.Count;
-
                 foreach (String item in Settings.Default.ExamTypes)
                 {
                     if (cbType.Items.Contains(item) == false)
@@ -252,9 +250,9 @@ namespace FEyeVideo
             try
             {
                 cbIndex = -1;
-                if (runArs.ContainsKey("-d"))
+                if (runArgs.ContainsKey("-d"))
                 {
-                    cbIndex = cbType.Items.IndexOf(runArs["-d"]);
+                    cbIndex = cbType.Items.IndexOf(runArgs["-d"]);
                 }
                 if (cbIndex < 0 && Settings.Default.LastExam != null && Settings.Default.LastExam.Length > 0)
                 {
@@ -856,7 +854,7 @@ namespace FEyeVideo
         }
         private void OnKeyUp(object sender, KeyEventArgs e)
         {
-            if (e.Key == Key.Return || e.Key==Key.Return)
+            if (e.Key == Key.Return)
             {
                 e.Handled = true;
                 if (cbType.Text.Length > 0)
@@ -969,7 +967,7 @@ namespace FEyeVideo
                         rw.Title = curItem;
                         rw.Left = p.X - 90;
                         rw.Top = p.Y - 25;
-                        // Combo indices 0 to 3 mean none, 90, 180 and 270 degrees. An ooldIndex
+                        // Combo indices 0 to 3 mean none, 90, 180 and 270 degrees. An oldIndex
                         // other than 0 means its list exists and holds curItem, so the Remove
                         // calls below never see null.
                         if (Settings.Default.Exam90 != null && Settings.Default.Exam90.Contains(curItem))
@@ -990,25 +988,25 @@ namespace FEyeVideo
                                 {
                                     rw.cb.SelectedIndex = 0;
                                 }
-                        int ooldIndex = rw.cb.SelectedIndex;
-                        if (rw.ShowDialog() == true && ooldIndex!=rw.cb.SelectedIndex)
+                        int oldIndex = rw.cb.SelectedIndex;
+                        if (rw.ShowDialog() == true && oldIndex!=rw.cb.SelectedIndex)
                         {
                             // remove
-                            if (ooldIndex != 0)
+                            if (oldIndex != 0)
                             {
-                                if (ooldIndex == 1)
+                                if (oldIndex == 1)
                                 {
                                     Settings.Default.Exam90.Remove(curItem);
                                 }
                                 else
                                 {
-                                    if (ooldIndex == 2 )
+                                    if (oldIndex == 2 )
                                     {
                                         Settings.Default.Exam180.Remove(curItem);
                                     }
                                     else
                                     {
-                                        if (ooldIndex==3)
+                                        if (oldIndex==3)
                                         {
                                             Settings.Default.Exam270.Remove(curItem);
                                         }
