@@ -4,6 +4,7 @@
  */
 using System.IO;
 using System.Xml;
+using ZALNERO.Common.InterfaceRemoteControl;
 
 namespace InterfaceRemoteControlClient.Serialization
 {
@@ -11,7 +12,7 @@ namespace InterfaceRemoteControlClient.Serialization
   {
     public int Size
     {
-      get { return 64; }
+      get { return DynamicCommDefinition.VariableDataLength; }
     }
 
     public object ReadObject(BinaryReader reader)

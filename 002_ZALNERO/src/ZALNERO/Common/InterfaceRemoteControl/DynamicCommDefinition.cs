@@ -1353,7 +1353,7 @@ namespace ZALNERO.Common.InterfaceRemoteControl
             {
                 int startIndex = methodName.IndexOf("remove_", StringComparison.InvariantCulture);
                 string addMethodName = methodName.Substring(0, startIndex) + "add_" + 
-                    methodName.Substring(startIndex + (7));
+                    methodName.Substring(startIndex + 7);
 
                 return (methodIds[addMethodName] & ~DelgateAddMask) | DelgateRemoveMask;
             }
@@ -1377,12 +1377,12 @@ namespace ZALNERO.Common.InterfaceRemoteControl
             return knownDelegateIds[delegateName];
         }
 
-        private int GetExceptionId(string p)
+        private int GetExceptionId(string exceptionName)
         {
-            if (!knownExceptionIds.ContainsKey(p))
+            if (!knownExceptionIds.ContainsKey(exceptionName))
                 return nextExceptionId++;
 
-            return knownExceptionIds[p];
+            return knownExceptionIds[exceptionName];
         }
 
         #region Properties

@@ -51,13 +51,13 @@ namespace ZALNERO.Common.InterfaceRemoteControl {
 			comm.SetEventReceiver((UInt16)Command.LargeDelegate, ReciveLargeDelegate);
 			// Commands other than the two callback ones go to a handler that returns false for all
 			// of them.
-			comm.UnknownEvent = UnkownEvnetHandler;
+			comm.UnknownEvent = UnknownEventHandler;
 
 			// CleanUp later resets currentObjectId to 2, past this fixed id 1.
 			internalControl = new RemoteIInternalControl(this, 1);
 		}
 
-		private bool UnkownEvnetHandler(ushort command, ref Parameters parameters, Stream stream, int length) {
+		private bool UnknownEventHandler(ushort command, ref Parameters parameters, Stream stream, int length) {
 			return false;
 		}
 
@@ -76,12 +76,12 @@ namespace ZALNERO.Common.InterfaceRemoteControl {
 			MemoryStream paramStream = new MemoryStream(parameters.Parameters8);
 			// Skips the two 4-byte ids already read.
 			paramStream.Position = 8;
-			BinaryReader writer = new BinaryReader(paramStream);
+			BinaryReader reader = new BinaryReader(paramStream);
 			foreach (int parameterTypeId in delegateParameterTypes[methodTypeId]) {
 				var type = usedTypes[parameterTypeId];
-				ReadValue(ref objects[i++], type, writer);
+				ReadValue(ref objects[i++], type, reader);
 			}
-			writer.Close();
+			reader.Close();
 			paramStream.Close();
 			// Throws KeyNotFoundException if the delegate id was removed with RemoveDelegate.
 			delegateLookup[delegateId].Method.Invoke(delegateLookup[delegateId].Target, BindingFlags.Default, null, objects, null);
@@ -101,13 +101,13 @@ namespace ZALNERO.Common.InterfaceRemoteControl {
 			int methodTypeId = delegateIds[usedTypes[methodId].FullName];
 			object[] objects = new object[delegateParameterTypes[methodTypeId].Count];
 			int i = 0;
-			BinaryReader writer = new BinaryReader(data);
+			BinaryReader reader = new BinaryReader(data);
 			foreach (int parameterTypeId in delegateParameterTypes[methodTypeId]) {
 				var type = usedTypes[parameterTypeId];
-				ReadValue(ref objects[i++], type, writer);
+				ReadValue(ref objects[i++], type, reader);
 			}
 			// Closing the BinaryReader also closes the data stream.
-			writer.Close();
+			reader.Close();
 			delegateLookup[delegateId].Method.Invoke(delegateLookup[delegateId].Target, BindingFlags.Default, null, objects, null);
 		}
 
@@ -331,21 +331,21 @@ namespace ZALNERO.Common.InterfaceRemoteControl {
 		private void SendMultiBulk(Command command, ref Parameters parameters, Stream inputData) {
 			// Chunk count, e.g. 2500 bytes with valueMaxSize 1000: Ceiling(2.5) is 3, so the
 			// chunks carry 2, 1 and 0 with 1000, 1000 and 500 bytes.
-			int parts = Convert.ToInt32(Math.Ceiling((double)inputData.Length / (double)valueMaxSize));
+			int parts = Convert.ToInt32(Math.Ceiling((double)inputData.Length / valueMaxSize));
 			parts--;
 			int remainingBytes = (int)inputData.Length;
 			Parameters lastParam = new Parameters();
 			while (parts >= 0) {
-				int bytesToSent = Math.Min(remainingBytes, valueMaxSize);
+				int bytesToSend = Math.Min(remainingBytes, valueMaxSize);
 				lastParam = parameters.Clone();
 				// The remaining-chunk number goes right after the 12-byte header of a fresh copy,
 				// so each chunk keeps the original header.
 				lastParam.Position = 12;
 				lastParam.Write(parts);
 
-				comm.SendCommand((ushort)command, ref lastParam, inputData, bytesToSent);
+				comm.SendCommand((ushort)command, ref lastParam, inputData, bytesToSend);
 				parts--;
-				remainingBytes -= bytesToSent;
+				remainingBytes -= bytesToSend;
 			}
 			// The caller receives the reply parameters of the final chunk.
 			parameters.CopyFrom(lastParam);

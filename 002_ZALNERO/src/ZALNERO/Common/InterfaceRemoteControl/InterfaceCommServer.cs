@@ -233,9 +233,9 @@ namespace ZALNERO.Common.InterfaceRemoteControl
             {
               throw new ArgumentException("Types do not match.");
             }
-            // Types whose size is 64, as the XML serializers report, can only be returned through
-            // an output stream.
-            if (GetTypeSize(usedReturnType) == 64 && outputStream == null)
+            // Types of VariableDataLength, such as strings, lists and XML, can only be returned
+            // through an output stream.
+            if (GetTypeSize(usedReturnType) == VariableDataLength && outputStream == null)
             {
               throw new NotSupportedException();
             }
@@ -264,7 +264,7 @@ namespace ZALNERO.Common.InterfaceRemoteControl
             // An add-delegate call is recorded with the id of its remove counterpart, built by
             // clearing one bit and setting DelgateRemoveMask, and with the same arguments. CleanUp
             // can then detach the handler.
-            var info = new RemoveDelegateInfo(objectId, (methodId & ~0x40000000) | DelgateRemoveMask, paras);
+            var info = new RemoveDelegateInfo(objectId, (methodId & ~DelgateAddMask) | DelgateRemoveMask, paras);
             removeDelegateInfos.Add(info);
           }
           if ((methodId & DelgateRemoveMask) == DelgateRemoveMask)
@@ -273,7 +273,7 @@ namespace ZALNERO.Common.InterfaceRemoteControl
             // inside foreach would throw on the next iteration.
             foreach (var remInfo in removeDelegateInfos)
             {
-              if (remInfo.objectId == objectId && remInfo.medthodId == methodId)
+              if (remInfo.objectId == objectId && remInfo.methodId == methodId)
               {
                 removeDelegateInfos.Remove(remInfo);
                 break;
@@ -316,7 +316,7 @@ namespace ZALNERO.Common.InterfaceRemoteControl
             {
               throw new ArgumentException("Types do not match.");
             }
-            if (GetTypeSize(usedReturnType) == 64 && outputStream == null)
+            if (GetTypeSize(usedReturnType) == VariableDataLength && outputStream == null)
             {
               throw new NotSupportedException();
             }
@@ -583,7 +583,7 @@ namespace ZALNERO.Common.InterfaceRemoteControl
       foreach (var d in removeDelegateInfos)
       {
         var obj = objectDictionary[d.objectId];
-        var method = methodDictionary[d.medthodId];
+        var method = methodDictionary[d.methodId];
         var para = GetParameterTypes(method);
         var paraObjs = d.delegateObject;
         var paraArray = new Type[para.Length];
@@ -617,14 +617,14 @@ namespace ZALNERO.Common.InterfaceRemoteControl
     private struct RemoveDelegateInfo
     {
       public readonly object[] delegateObject;
-      public readonly int medthodId;
+      public readonly int methodId;
       public readonly int objectId;
 
-      public RemoveDelegateInfo(int objId, int i, object[] o)
+      public RemoveDelegateInfo(int objId, int methId, object[] delegateObj)
       {
         objectId = objId;
-        medthodId = i;
-        delegateObject = o;
+        methodId = methId;
+        delegateObject = delegateObj;
       }
     }
 
