@@ -62,7 +62,7 @@ namespace QuadeZo
                 }
                 if (maskingFound)
                 {
-                    outdata[0] = (Int16)1;
+                    outdata[0] = 1;
                 }
             }
             /// <summary>
@@ -330,7 +330,7 @@ namespace QuadeZo
             /// elements are missing.
             /// </summary>
             public string DeviceName = "";
-            public string DeviceSarialNumber = "";
+            public string DeviceSerialNumber = "";
             public List<ToneCurve> ToneData = new List<ToneCurve>();
             public List<SISICurve> SISIData = new List<SISICurve>();
             /// <summary>
@@ -347,20 +347,20 @@ namespace QuadeZo
                 {
                     if (id != null)
                     {
-                        XmlNode ec = id.SelectSingleNode("Conduction");
-                        XmlNode et = id.SelectSingleNode("Test");
-                        XmlNode ed = id.SelectSingleNode("Ear");
-                        if (ec != null) 
+                        XmlNode conductionNode = id.SelectSingleNode("Conduction");
+                        XmlNode testNode = id.SelectSingleNode("Test");
+                        XmlNode earNode = id.SelectSingleNode("Ear");
+                        if (conductionNode != null) 
                         {
-                            Conduction = ec.InnerText;
+                            Conduction = conductionNode.InnerText;
                         }
-                        if (et != null)
+                        if (testNode != null)
                         {
-                            Test = et.InnerText;
+                            Test = testNode.InnerText;
                         }
-                        if (ed != null)
+                        if (earNode != null)
                         {
-                            Ear = ed.InnerText;
+                            Ear = earNode.InnerText;
                         }
                     }
                 }
@@ -390,26 +390,26 @@ namespace QuadeZo
                 //        <Stimulus xsi:nil="true" />
                 //        <IsPulsed>false</IsPulsed>
                 //      </SecondaryChannelData>
-                public ChannelData(XmlNode d)
+                public ChannelData(XmlNode channelNode)
                 {
-                    if (d != null)
+                    if (channelNode != null)
                     {
-                        XmlNode o = d.SelectSingleNode("Output");
-                        XmlNode s = d.SelectSingleNode("Stimulus");
-                        XmlNode i = d.SelectSingleNode("IsPulsed");
-                        if (o != null)
+                        XmlNode outputNode = channelNode.SelectSingleNode("Output");
+                        XmlNode stimulusNode = channelNode.SelectSingleNode("Stimulus");
+                        XmlNode pulsedNode = channelNode.SelectSingleNode("IsPulsed");
+                        if (outputNode != null)
                         {
-                            Output = o.InnerText;
+                            Output = outputNode.InnerText;
                         }
-                        if (s != null)
+                        if (stimulusNode != null)
                         {
-                            Stimulus = s.InnerText;
+                            Stimulus = stimulusNode.InnerText;
                         }
-                        if (i != null)
+                        if (pulsedNode != null)
                         {
                             // bool.TryParse writes false to its out value when parsing fails, so
                             // text other than true or false leaves IsPulsed false.
-                            bool.TryParse(i.InnerText, out IsPulsed);
+                            bool.TryParse(pulsedNode.InnerText, out IsPulsed);
                         }
                     }
                 }
@@ -643,32 +643,32 @@ namespace QuadeZo
 
                 // Only direct children of the root are searched, so these sections must sit
                 // exactly one level below the root element.
-                XmlNode n1 = doc.DocumentElement.SelectSingleNode("DeviceData");
-                if (n1 != null)
+                XmlNode deviceNode = doc.DocumentElement.SelectSingleNode("DeviceData");
+                if (deviceNode != null)
                 {
-                    XmlNode nameNode = n1.SelectSingleNode("Name");
-                    XmlNode serialNode = n1.SelectSingleNode("SerialNumber");
+                    XmlNode nameNode = deviceNode.SelectSingleNode("Name");
+                    XmlNode serialNode = deviceNode.SelectSingleNode("SerialNumber");
                     if (nameNode != null)
                     {
                         d.DeviceName = nameNode.InnerText;
                     }
                     if (serialNode != null)
                     {
-                        d.DeviceSarialNumber = serialNode.InnerText;
+                        d.DeviceSerialNumber = serialNode.InnerText;
                     }
                 }
-                XmlNode n2 = doc.DocumentElement.SelectSingleNode("ToneData");
-                if (n2 != null)
+                XmlNode toneDataNode = doc.DocumentElement.SelectSingleNode("ToneData");
+                if (toneDataNode != null)
                 {
 
-                    XmlNodeList listOfItems = n2.SelectNodes("Curves");
+                    XmlNodeList listOfItems = toneDataNode.SelectNodes("Curves");
 
-                    foreach (XmlNode n21 in listOfItems)
+                    foreach (XmlNode curvesNode in listOfItems)
                     {
-                        XmlNodeList n22 = n21.SelectNodes("ToneCurve");
-                        foreach (XmlNode n23 in n22)
+                        XmlNodeList toneCurveNodes = curvesNode.SelectNodes("ToneCurve");
+                        foreach (XmlNode toneCurveNode in toneCurveNodes)
                         {
-                            DeviceData.ToneCurve toneCurve = new DeviceData.ToneCurve(n23);
+                            DeviceData.ToneCurve toneCurve = new DeviceData.ToneCurve(toneCurveNode);
                             // A ToneCurve element without an ID child is dropped, so every curve
                             // in ToneData has a non-null ID.
                             if (toneCurve.ID != null)
@@ -678,18 +678,18 @@ namespace QuadeZo
                         }
                     }
                 }
-                XmlNode n3 = doc.DocumentElement.SelectSingleNode("SISIData");
-                if (n3 != null)
+                XmlNode sisiDataNode = doc.DocumentElement.SelectSingleNode("SISIData");
+                if (sisiDataNode != null)
                 {
 
-                    XmlNodeList listOfItems = n3.SelectNodes("Curves");
+                    XmlNodeList listOfItems = sisiDataNode.SelectNodes("Curves");
 
-                    foreach (XmlNode n31 in listOfItems)
+                    foreach (XmlNode curvesNode in listOfItems)
                     {
-                        XmlNodeList n32 = n31.SelectNodes("SISICurve");
-                        foreach (XmlNode n33 in n32)
+                        XmlNodeList sisiCurveNodes = curvesNode.SelectNodes("SISICurve");
+                        foreach (XmlNode sisiCurveNode in sisiCurveNodes)
                         {
-                            DeviceData.SISICurve sisiCurve = new DeviceData.SISICurve(n33);
+                            DeviceData.SISICurve sisiCurve = new DeviceData.SISICurve(sisiCurveNode);
                             // As with tone curves, SISI curves without an ID are left out,
                             // although their Channel may still be null.
                             if (sisiCurve.ID != null)
