@@ -1261,7 +1261,7 @@ namespace FEyeVideo
                 TimeSpan ts2 = VideoControl.Position;
                 // The last argument is whole seconds times 200; for example, 12.7 s gives 2400. An
                 // empty name means no frame was written.
-                String retName = MyImage.GetVideoThumbneil(_selectImage.Path, ts2, "jpg",((int)ts2.TotalSeconds)*200);
+                String retName = MyImage.GetVideoThumbnail(_selectImage.Path, ts2, "jpg",((int)ts2.TotalSeconds)*200);
 
                 if (retName.Length == 0)
                 {

@@ -29,7 +29,7 @@ namespace FEyeVideo
             // same way.
             if (DirCopyWatcher.IsVideoFormat(System.IO.Path.GetExtension(path).ToLower()))
             {
-                _thumb = GetVideoThumbneil(path);
+                _thumb = GetVideoThumbnail(path);
                 bVideo = true; // флаг о том что это видео
             }
             else
@@ -126,7 +126,7 @@ namespace FEyeVideo
         /// overwrites the last frame. Returns the frame's path, or "" if the tool is absent or no
         /// frame was written. wait is in milliseconds and is raised to at least 4000.
         /// </summary>
-        public static string GetVideoThumbneil(string video, TimeSpan pos, string ext, int wait = 5000)  // создание превьюшек
+        public static string GetVideoThumbnail(string video, TimeSpan pos, string ext, int wait = 5000)  // создание превьюшек
         {
             string Filename = "";
             string ffmpegFN = MainWindow.AssemblyDirectory + FEyeVideo.Properties.Settings.Default.ffmpeg;
@@ -196,10 +196,10 @@ namespace FEyeVideo
         /// Builds the preview from the frame at 3 s. If no frame is produced, AddWaterMark falls
         /// back to the built-in default picture.
         /// </summary>
-        public static ImageSource GetVideoThumbneil(string fileName) // основной метод, который вызывается коструктором класса
+        public static ImageSource GetVideoThumbnail(string fileName) // основной метод, который вызывается коструктором класса
         {
             BitmapImage bi = new BitmapImage();
-            string scrFile = GetVideoThumbneil(fileName, new TimeSpan(0, 0, 0, 3), "png",  5000);
+            string scrFile = GetVideoThumbnail(fileName, new TimeSpan(0, 0, 0, 3), "png",  5000);
             bi.BeginInit();
             // AddWaterMark returns null on any failure; the built-in default picture is used then.
             bi.StreamSource = AddWaterMark(scrFile, System.Drawing.Imaging.ImageFormat.Png) ?? AddWaterMark("", System.Drawing.Imaging.ImageFormat.Png);
